@@ -33,9 +33,9 @@ namespace App.Interop
 
         Nu = 0x63707274U,
 
-        Xi = 0x64657363U,
+        ProfileDescription = 0x64657363U,
 
-        Omicron = 0x6473636DU,
+        MultiLocalizedDescription = 0x6473636DU,
 
         Maximum = 0xFFFFFFFFU,
     }
