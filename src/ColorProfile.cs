@@ -113,7 +113,7 @@ namespace App.Interop
                         string language = Encoding.ASCII.GetString(code);
                         Array.Copy(element, 16 + 12 * record + 2, code, 0, 2);
                         string country = Encoding.ASCII.GetString(code);
-                        if (pass == 2 || language.CompareTo(culture[0]) == 0 && (pass > 0 || country.CompareTo(culture[1]) <= 0))
+                        if (pass == 2 || language.CompareTo(culture[0]) == 0 && (pass > 0 || country.CompareTo(culture[1]) == 0))
                         {
                             Array.Copy(element, 16 + 12 * record + 4, word, 0, 4);
                             if (BitConverter.IsLittleEndian)
