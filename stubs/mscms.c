@@ -15,17 +15,16 @@ static const char standard_profile[] = "sRGB Color Space Profile.icm";
 
 static BOOL copy_utf16(const char *text, uint16_t *buffer, uint32_t *size)
 {
-    uint32_t count = (uint32_t)strlen(text) + 1, i;
-    if (buffer == NULL || *size < count * 2)
+    uint32_t count = (uint32_t)strlen(text) + 1, given = *size, i;
+    *size = count * 2;
+    if (buffer == NULL || given < count * 2)
     {
-        *size = count * 2;
         return 0;
     }
     for (i = 0; i < count; i++)
     {
         buffer[i] = (unsigned char)text[i];
     }
-    *size = count * 2;
     return 1;
 }
 
@@ -72,13 +71,14 @@ BOOL GetColorProfileElement(const unsigned char *profile, uint32_t tag, uint32_t
         {
             return 0;
         }
-        if (buffer == NULL || *size < length - offset)
+        length -= offset;
+        if (buffer == NULL || *size < length)
         {
-            *size = length - offset;
+            *size = length;
             return 0;
         }
-        memcpy(buffer, profile + start + offset, length - offset);
-        *size = length - offset;
+        memcpy(buffer, profile + start + offset, length);
+        *size = length;
         return 1;
     }
     return 0;
