@@ -7,31 +7,31 @@ namespace App.Interop
     {
         None = 0x00000000U,
 
-        Alpha = 0x41324230U,
+        AToB0 = 0x41324230U,
 
-        Beta = 0x41324231U,
+        AToB1 = 0x41324231U,
 
-        Gamma = 0x41324232U,
+        AToB2 = 0x41324232U,
 
-        Delta = 0x6258595AU,
+        BlueColorant = 0x6258595AU,
 
-        Epsilon = 0x62545243U,
+        BlueTrc = 0x62545243U,
 
-        Zeta = 0x42324130U,
+        BToA0 = 0x42324130U,
 
-        Eta = 0x42324131U,
+        BToA1 = 0x42324131U,
 
-        Theta = 0x42324132U,
+        BToA2 = 0x42324132U,
 
-        Iota = 0x63616C74U,
+        CalibrationDateTime = 0x63616C74U,
 
-        Kappa = 0x74617267U,
+        CharTarget = 0x74617267U,
 
-        Lambda = 0x63686164U,
+        ChromaticAdaptation = 0x63686164U,
 
-        Mu = 0x6368726DU,
+        Chromaticity = 0x6368726DU,
 
-        Nu = 0x63707274U,
+        Copyright = 0x63707274U,
 
         ProfileDescription = 0x64657363U,
 

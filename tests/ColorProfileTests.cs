@@ -24,9 +24,9 @@ namespace App.Interop.Tests
         public void ElementIsTheTagsBytesAndNullWhenAbsent()
         {
             byte[] desc = Desc("Display");
-            byte[] profile = Profile(Tuple.Create(Tag.Delta, new byte[] { 1, 2, 3, 4 }), Tuple.Create(Tag.ProfileDescription, desc));
+            byte[] profile = Profile(Tuple.Create(Tag.BlueColorant, new byte[] { 1, 2, 3, 4 }), Tuple.Create(Tag.ProfileDescription, desc));
             Assert.Equal(desc, Read(profile, handle => ColorProfile.GetProfileElement(handle, Tag.ProfileDescription)));
-            Assert.Null(Read(profile, handle => ColorProfile.GetProfileElement(handle, Tag.Nu)));
+            Assert.Null(Read(profile, handle => ColorProfile.GetProfileElement(handle, Tag.Copyright)));
         }
 
         [Fact]
@@ -36,7 +36,7 @@ namespace App.Interop.Tests
             Assert.Equal("Plain display", Describe(Profile(Tuple.Create(Tag.ProfileDescription, desc))));
             byte[] both = Profile(Tuple.Create(Tag.ProfileDescription, desc), Tuple.Create(Tag.MultiLocalizedDescription, Mluc("enUS", "Localized display")));
             Assert.Equal("Localized display", InCulture("en-US", () => Describe(both)));
-            Assert.Null(Describe(Profile(Tuple.Create(Tag.Delta, new byte[] { 1, 2, 3, 4 }))));
+            Assert.Null(Describe(Profile(Tuple.Create(Tag.BlueColorant, new byte[] { 1, 2, 3, 4 }))));
         }
 
         [Theory]
