@@ -32,18 +32,18 @@ namespace App.Interop
         public static string GetColorDirectoryPath()
         {
             uint size = 0u;
-            GetColorDirectory((string)null, (StringBuilder)null, ref size);
+            GetColorDirectory(null, null, ref size);
             StringBuilder buffer = new StringBuilder((int)size / 2);
-            GetColorDirectory((string)null, buffer, ref size);
+            GetColorDirectory(null, buffer, ref size);
             return buffer.ToString();
         }
 
         private static string GetStandardProfilePath(uint profileId)
         {
             uint size = 0u;
-            GetStandardColorSpaceProfile((string)null, profileId, (StringBuilder)null, out size);
+            GetStandardColorSpaceProfile(null, profileId, null, out size);
             StringBuilder buffer = new StringBuilder((int)size / 2);
-            GetStandardColorSpaceProfile((string)null, profileId, buffer, out size);
+            GetStandardColorSpaceProfile(null, profileId, buffer, out size);
             string path = buffer.ToString();
             if (!System.IO.Path.IsPathRooted(path))
             {
@@ -56,7 +56,7 @@ namespace App.Interop
         {
             uint size = 0u;
             bool reference = false;
-            GetColorProfileElement(profile, tag, 0, ref size, (byte[])null, ref reference);
+            GetColorProfileElement(profile, tag, 0, ref size, null, ref reference);
             byte[] buffer = new byte[(int)size];
             if (GetColorProfileElement(profile, tag, 0, ref size, buffer, ref reference))
             {
@@ -83,7 +83,7 @@ namespace App.Interop
             {
                 Array.Reverse(word);
             }
-            if (BitConverter.ToUInt32(word, 0) == 1684370275u)
+            if (BitConverter.ToUInt32(word, 0) == (uint)Tag.ProfileDescription)
             {
                 Array.Copy(element, 8, word, 0, 4);
                 if (BitConverter.IsLittleEndian)
@@ -92,7 +92,7 @@ namespace App.Interop
                 }
                 uint length = BitConverter.ToUInt32(word, 0);
                 text = new byte[(int)length];
-                Array.Copy(element, 12L, text, 0L, length);
+                Array.Copy(element, 12, text, 0, length);
                 return Encoding.ASCII.GetString(text);
             }
             if (BitConverter.ToUInt32(word, 0) == 1835824483u)
@@ -128,7 +128,7 @@ namespace App.Interop
                             }
                             uint offset = BitConverter.ToUInt32(word, 0);
                             text = new byte[(int)length];
-                            Array.Copy(element, (long)offset, text, 0L, (long)length);
+                            Array.Copy(element, offset, text, 0, length);
                             return Encoding.BigEndianUnicode.GetString(text);
                         }
                     }
